@@ -116,10 +116,9 @@ public class GameManager : MonoBehaviour
 
         #region CheckLevelEnd
 
-        // Equality, not >=, so a count that jumps past the target never ends the level. PauseGame
-        // is set inside the coroutine right away, which stops this from starting it again next
-        // frame.
-        if (CarsCrossed == CarsCrossedForLevelUp[Level-1])
+        // At or past the target, as two cars can finish in one frame. PauseGame is set inside the
+        // coroutine right away, which stops this from starting it again next frame.
+        if (CarsCrossed >= CarsCrossedForLevelUp[Level-1])
         {
             StartCoroutine(LevelFinished());
         }
@@ -317,12 +316,9 @@ public class GameManager : MonoBehaviour
 
     private void SpawnCar()
     {
-        // ActiveCars is raised before a spawn point or pool slot is confirmed, so a skipped spawn
-        // still counts as active.
+        // ActiveCars is raised only once a spawn point and pool slot are confirmed.
         if (ActiveCars >= MaxActiveCars[Level-1])
             return;
-
-        ActiveCars++;
 
         bool skip = false;
 
@@ -354,6 +350,8 @@ public class GameManager : MonoBehaviour
         if (skip || Cars_Pool[CarInPool].gameObject.activeSelf)
             return;
 
+        ActiveCars++;
+
         Cars_Pool[CarInPool].EnableCar(CarSpawns_Pool[SpawnRandom].transform);
 
         CarInPool++;
@@ -368,8 +366,6 @@ public class GameManager : MonoBehaviour
         // Same pattern as SpawnCar, over train spawn points and the train pool.
         if (ActiveTrains >= MaxActiveTrains[Level-1])
             return;
-
-        ActiveTrains++;
 
         bool skip = false;
 
@@ -396,6 +392,8 @@ public class GameManager : MonoBehaviour
 
         if (skip || Trains_Pool[TrainInPool].gameObject.activeSelf)
             return;
+
+        ActiveTrains++;
 
         Trains_Pool[TrainInPool].EnableTrain(TrainSpawns_Pool[SpawnRandom].transform);
 
