@@ -41,7 +41,7 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
 
-        public bool activeInHierarchy => activeSelf && (transform?.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         /// <summary>
         /// Awake runs at once on an active object, except while a scene is being built: then it runs
