@@ -37,8 +37,8 @@ namespace UnityEngine
             Loading = true;
             scenes[index]();
             Loading = false;
-            foreach (GameObject o in Objects.ToList())
-                Awake(o);
+            foreach (GameObject root in Objects.Where(o => o.transform.parent == null).ToList())
+                Awake(root);
             Console.WriteLine("scene " + index + " loaded");
         }
 

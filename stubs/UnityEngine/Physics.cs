@@ -159,10 +159,11 @@ namespace UnityEngine
                 body.force = Vector3.zero;
             }
             BoxCollider[] boxes = Object.FindObjectsOfType<BoxCollider>();
+            bool[] bodied = boxes.Select(b => b.attachedRigidbody != null).ToArray();
             var now = new HashSet<(BoxCollider a, BoxCollider b)>();
             for (int i = 0; i < boxes.Length; i++)
                 for (int j = i + 1; j < boxes.Length; j++)
-                    if ((boxes[i].attachedRigidbody != null || boxes[j].attachedRigidbody != null) && boxes[i].Overlaps(boxes[j]))
+                    if ((bodied[i] || bodied[j]) && boxes[i].Overlaps(boxes[j]))
                         now.Add((boxes[i], boxes[j]));
             foreach (var (a, b) in now.Except(contacts).ToList())
             {
