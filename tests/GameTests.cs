@@ -9,7 +9,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of the game, played on the example's level scene as the engine stand-in runs it.
+/// What the game does, played on the example's level scene as the engine stand-in runs it.
 /// </summary>
 public class GameTests
 {
